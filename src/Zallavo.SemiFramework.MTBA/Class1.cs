@@ -1,0 +1,6 @@
+namespace Zallavo.SemiFramework.MTBA
+{
+    public class Class1
+    {
+    }
+}
