@@ -15,8 +15,7 @@ namespace Stylet.Xaml
             Method = method;
         }
 
-        [ConstructorArgument("method")]
-        public string Method { get; set; }
+        public string Method { get; }
 
         public override object ProvideValue(IServiceProvider serviceProvider)
         {
