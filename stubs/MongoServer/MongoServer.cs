@@ -219,7 +219,7 @@ namespace MongoServer
                 switch (stage.GetElement(0).Name)
                 {
                     case "$match":
-                        documents = Select(ns, spec.AsBsonDocument);
+                        documents = documents.Where(d => Matches(d, spec.AsBsonDocument)).ToList();
                         break;
                     case "$group":
                         int count = documents.Count();
