@@ -71,6 +71,9 @@ namespace MTBA.Tests
             Assert.Equal(3, row.AlarmCount);
             Assert.Equal(20, row.MTBAValue);
             Assert.Equal(2, row.ProcessItemList.Count);
+
+            RecordRun("mtba-long", T, T.AddHours(25).AddMinutes(30));
+            Assert.Equal("25:30:00", DataBaseManager.Instance.CountRecipeMTBAData(1, "mtba-long", T, T.AddDays(2)).RunTime);
         }
 
         [Fact]

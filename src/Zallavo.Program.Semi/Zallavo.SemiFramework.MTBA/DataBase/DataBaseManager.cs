@@ -69,7 +69,7 @@ namespace Zallavo.SemiFramework.MTBA.DataBase
 
             tbaParameterItem.Num = num;
             tbaParameterItem.RecipeName = recipeId;
-            tbaParameterItem.RunTime = timespan.ToString(@"hh\:mm\:ss");
+            tbaParameterItem.RunTime = string.Format(@"{0:00}:{1:mm\:ss}", (int)timespan.TotalHours, timespan);
             tbaParameterItem.AlarmCount = almcount;
             tbaParameterItem.MTBAValue = mtba;
             tbaParameterItem.AlarmParameterItemList = null;
