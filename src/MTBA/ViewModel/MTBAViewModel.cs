@@ -445,25 +445,25 @@ namespace Zallavo.SemiFramework.MTBA.ViewModel
         /// <summary>
         /// 处理快捷查询的情况
         /// </summary>
-        /// <param name="_IsChange"></param>
+        /// <param name="isChange"></param>
         /// <returns></returns>
-        private bool HandelQuickQueryNullAndAll(bool _IsChange)
+        private bool HandelQuickQueryNullAndAll(bool isChange)
         {
             //处理快捷查询的情况
             if (SelectStartDate && SelectEndDate)
-                _IsChange = false;
+                isChange = false;
             if (!SelectStartDate)
             {
-                _IsChange = false;
+                isChange = false;
                 StartDateTime = new DateTime(1970, 1, 1, 0, 0, 0);
             }
             if (!SelectEndDate)
             {
-                _IsChange = false;
+                isChange = false;
                 EndDateTime = DateTime.Now;
             }
 
-            return _IsChange;
+            return isChange;
         }
 
         private void HandelReduceMonth(ref int month, int num)

@@ -54,7 +54,7 @@ namespace Zallavo.SemiFramework.MTBA.DataBase
         }
         public Data.MTBAParameterItem CountRecipeMTBAData(int num, string recipeId, DateTime startTime, DateTime endTime)
         {
-            Data.MTBAParameterItem tbaParameterItem = new Data.MTBAParameterItem();
+            Data.MTBAParameterItem mtbaParameterItem = new Data.MTBAParameterItem();
 
             var processItemList = _dbOperation.GetCurrentRecipeMTBAProcessItems(recipeId, startTime, endTime) as List<MTBAProcessItemBase>;
             int almcount = 0;
@@ -67,27 +67,27 @@ namespace Zallavo.SemiFramework.MTBA.DataBase
 
             double mtba = Math.Round((timespan.TotalMinutes / almcount), 4);
 
-            tbaParameterItem.Num = num;
-            tbaParameterItem.RecipeName = recipeId;
-            tbaParameterItem.RunTime = string.Format(@"{0:00}:{1:mm\:ss}", (int)timespan.TotalHours, timespan);
-            tbaParameterItem.AlarmCount = almcount;
-            tbaParameterItem.MTBAValue = mtba;
-            tbaParameterItem.AlarmParameterItemList = null;
-            tbaParameterItem.ProcessItemList = processItemList;
+            mtbaParameterItem.Num = num;
+            mtbaParameterItem.RecipeName = recipeId;
+            mtbaParameterItem.RunTime = string.Format(@"{0:00}:{1:mm\:ss}", (int)timespan.TotalHours, timespan);
+            mtbaParameterItem.AlarmCount = almcount;
+            mtbaParameterItem.MTBAValue = mtba;
+            mtbaParameterItem.AlarmParameterItemList = null;
+            mtbaParameterItem.ProcessItemList = processItemList;
 
-            return tbaParameterItem;
+            return mtbaParameterItem;
         }
         public Zallavo.SemiFramework.DefaultConfig.Extends.ObservableCollectionExtension<Data.AlarmParameterItem> CountRecipeAlarmData(string recipeId, DateTime startTime, DateTime endTime)
         {
-            var AlarmService = IoC.Get<ZallavoFramework.AlarmService.IAlarmManager>();
+            var alarmService = IoC.Get<ZallavoFramework.AlarmService.IAlarmManager>();
             DefaultConfig.Extends.ObservableCollectionExtension<Data.AlarmParameterItem> parameterItemList = new DefaultConfig.Extends.ObservableCollectionExtension<Data.AlarmParameterItem>();
-            var getAlarmItemList = _dbOperation.GetMTBAAlarmItems(recipeId, startTime, endTime) as List<MTBAAlarmItemBase>;
-            for (int i = 0; i < getAlarmItemList.Count; i++)
+            var alarmItemList = _dbOperation.GetMTBAAlarmItems(recipeId, startTime, endTime) as List<MTBAAlarmItemBase>;
+            for (int i = 0; i < alarmItemList.Count; i++)
             {
                 Data.AlarmParameterItem alarmItem = new Data.AlarmParameterItem();
                 alarmItem.Num = i + 1;
-                alarmItem.AlarmId = getAlarmItemList[i].AlarmId;
-                alarmItem.AlarmMessage = AlarmService.ToAlarmTableItem(getAlarmItemList[i].AlarmId).AlarmMessage;
+                alarmItem.AlarmId = alarmItemList[i].AlarmId;
+                alarmItem.AlarmMessage = alarmService.ToAlarmTableItem(alarmItemList[i].AlarmId).AlarmMessage;
                 parameterItemList.Add(alarmItem);
             }
             return parameterItemList;
