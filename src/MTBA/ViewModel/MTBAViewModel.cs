@@ -150,8 +150,7 @@ namespace Zallavo.SemiFramework.MTBA.ViewModel
             var recipeService = iParamList.IMessage as RecipeService;
             if (recipeService.CurRecipePath != null && recipeService.CurRecipePath != "")
             {
-                int length = 0;
-                length = recipeService.CurRecipePath.Split(new char[] { '\\' }).Length;
+                int length = recipeService.CurRecipePath.Split(new char[] { '\\' }).Length;
                 if (length != 0)
                 {
                     CurrentRecipeId = recipeService.CurRecipePath.Split(new char[] { '\\' })[length - 1];
@@ -319,7 +318,7 @@ namespace Zallavo.SemiFramework.MTBA.ViewModel
                     alarmCountItem.Num = j + 1;
                     alarmCountItem.AlarmId = alarmIdWithoutRepeat[j];
                     alarmCountItem.AlarmMessage = alarmService.ToAlarmTableItem(alarmIdWithoutRepeat[j]).AlarmMessage; 
-                    alarmCountItem.Count = tempAlarmIdList.FindAll(x => x.Equals(alarmIdWithoutRepeat[j])).ToList().Count;
+                    alarmCountItem.Count = tempAlarmIdList.FindAll(x => x.Equals(alarmIdWithoutRepeat[j])).Count;
 
                     allAlarmItemList.Add(alarmCountItem);
                 }

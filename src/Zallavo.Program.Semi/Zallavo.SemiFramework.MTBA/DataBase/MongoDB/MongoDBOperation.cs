@@ -91,8 +91,7 @@ namespace Zallavo.SemiFramework.MTBA.DataBase.MongoDB
 
             var alarmitemlist = Task.Run(async () => await MTBAAlarmCollection.Find(_filterAlarm).ToListAsync()).Result;
 
-            var ret = alarmitemlist.Count;
-            return ret;
+            return alarmitemlist.Count;
         }
         public object GetAllRecipeMTBAProcessItems(DateTime startTime, DateTime endTime)
         {
