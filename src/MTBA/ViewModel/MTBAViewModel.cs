@@ -437,7 +437,7 @@ namespace Zallavo.SemiFramework.MTBA.ViewModel
 
         private void HandelSelectAllLog()
         {
-            StartDateTime = new DateTime(1970, 1, 1, 0, 0, 0);
+            StartDateTime = MinDateTime;
             EndDateTime = DateTime.Now;
         }
 
@@ -454,7 +454,7 @@ namespace Zallavo.SemiFramework.MTBA.ViewModel
             if (!SelectStartDate)
             {
                 isChange = false;
-                StartDateTime = new DateTime(1970, 1, 1, 0, 0, 0);
+                StartDateTime = MinDateTime;
             }
             if (!SelectEndDate)
             {
