@@ -11,7 +11,7 @@ using ZallavoFramework.AlarmService;
 namespace MTBA.Tests
 {
     /// <summary>
-    /// The store jobs through DataBaseManager.Instance and its DBOperation, against the MongoDB stand-in
+    /// The store, through DataBaseManager.Instance and its DBOperation, against the MongoDB stand-in
     /// on localhost:27017. The store and IoC are static, so each test has its own recipe ids and times.
     /// </summary>
     public class StoreTests
